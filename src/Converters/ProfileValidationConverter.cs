@@ -1,4 +1,3 @@
-using MobileScan.Enums;
 using MobileScan.Helpers;
 using MobileScan.Interfaces;
 using MobileScan.Models;

@@ -139,6 +139,7 @@ namespace MobileScan.Helpers
         {
             return new Config.Config()
             {
+                WebServiceUrl = config.WebServiceUrl,
                 Ip = config.Ip,
                 Desc = config.Desc,
                 Port = config.Port,

@@ -1,4 +1,5 @@
 using MobileScan.Models.ItemLog;
+using MobileScan.Properties;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -22,8 +22,8 @@ namespace MobileScan.Helpers
 	{
 		public const string AppName = "MobileScan";
 		/// <summary>
-		/// Loaded once when the class is first used; the autostart toggle writes this copy back, so
-		/// settings changed elsewhere meanwhile can be overwritten.
+		/// Loaded when the class is first used; the autostart toggle reads it again before it
+		/// changes Autostart, so settings saved meanwhile are kept.
 		/// </summary>
 		public static Config.Config Config { get; set; } = ConfigHandler.ReadConfig();
 		public static List<MenuItem> List { get; set; }
@@ -74,7 +74,7 @@ namespace MobileScan.Helpers
 			// makes the assignment throw.
 			notifyIcon.Text = "MobileScan (" + Config.Ip + ")";
 			notifyIcon.Visible = true;
-			notifyIcon.Icon = Resources.Icon;
+			notifyIcon.Icon = Properties.Resources.Icon;
 			notifyIcon.ContextMenu = ctxt;
 			notifyIcon.Click += NotifyIconOnClick;
 			notifyIcon.BalloonTipClicked += NotifyIconOnClick;
@@ -84,10 +84,9 @@ namespace MobileScan.Helpers
 		{
 			try
 			{
-				// BalloonTipClicked passes plain EventArgs, so the cast throws and goes to the
-				// error log rather than opening settings.
-				var mouseArgs = (MouseEventArgs)e;
-				if (mouseArgs.Button == MouseButtons.Left)
+				// BalloonTipClicked passes plain EventArgs and opens settings; of the mouse clicks
+				// only the left one does.
+				if (!(e is MouseEventArgs mouseArgs) || mouseArgs.Button == MouseButtons.Left)
 				{
 					((App)Application.Current).SettingsWindow.Show();
 				}
@@ -113,6 +112,7 @@ namespace MobileScan.Helpers
 		public static void AutostartAction(object sender, EventArgs e)
 		{
 			var item = (MenuItem)sender;
+			Config = ConfigHandler.ReadConfig();
 			// The menu item's checked state is flipped by hand; it is the single source for the
 			// new setting.
 			item.Checked = !item.Checked;
@@ -177,12 +177,12 @@ namespace MobileScan.Helpers
 
 		public static void SetDisconnectedIcon(NotifyIcon notifyIcon)
 		{
-			notifyIcon.Icon = Resources.Icon_error;
+			notifyIcon.Icon = Properties.Resources.Icon_error;
 		}
 
 		public static void SetConnectedIcon(NotifyIcon notifyIcon)
 		{
-			notifyIcon.Icon = Resources.Icon;
+			notifyIcon.Icon = Properties.Resources.Icon;
 		}
 
 		public static void ShowMessage(NotifyIcon notifyIcon, string title, string text)

@@ -21,7 +21,6 @@ using MobileScan.IxsaTix;
 using MobileScan.Resources;
 using MobileScan.Views;
 using MobileScan.Views.License;
-using ObviFen.MobileScan.CommonComponents;
 using ObviFen.MobileScan.CommonComponents.Helpers;
 
 namespace MobileScan.ViewModels

@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -41,25 +42,21 @@ namespace MobileScan.Views
         }
 
         /// <summary>
-        /// Reads the stored profiles fresh and marks the clicked one by Id; other profiles keep
-        /// whatever IsDefault value they were stored with.
+        /// Marks the clicked profile of the shown list as the only default, stores the list and
+        /// shows it again.
         /// </summary>
         private void SelectDefaultProfile(object sender, MouseButtonEventArgs e)
         {
             var profile = (Profile) ((Grid) sender).DataContext;
-            var profiles = ProfileHandler.ReadProfiles();
+            var viewmodel = (SettingsViewModel) DataContext;
+            var profiles = viewmodel.Profiles.ToList();
             foreach (var p in profiles)
             {
-                if (p.Id == profile.Id)
-                {
-                    p.IsDefault = true;
-                }
+                p.IsDefault = p.Id == profile.Id;
             }
 
-            // Throws if no stored profile has the clicked Id, because FirstOrDefault then yields
-            // null.
-            profiles.FirstOrDefault(k => k.Id == profile.Id).IsDefault = true;
             ProfileHandler.WriteProfiles(profiles);
+            viewmodel.Profiles = new ObservableCollection<Profile>(ProfileHandler.ReadProfiles());
         }
 
 

@@ -1,0 +1,16 @@
+namespace ObviFen.MobileScan.CommonComponents.Helpers
+{
+    public enum LevelEnum
+    {
+        All,
+        Major,
+        Minor,
+        Support,
+        Info,
+        Ok,
+        Valid,
+        Warning,
+        Error,
+        Alert
+    }
+}

@@ -1,0 +1,10 @@
+using MobileScan.Interfaces;
+
+namespace MobileScan.Models
+{
+    public class EsrProfileValidation : IProfileValidation
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+    }
+}

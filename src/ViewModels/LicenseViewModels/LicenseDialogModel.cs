@@ -1,0 +1,7 @@
+namespace MobileScan.ViewModels.LicenseViewModels
+{
+    public class LicenseDialogModel : BaseViewModel
+    {
+        public string Lizenz { get; set; }
+    }
+}

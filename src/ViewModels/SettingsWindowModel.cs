@@ -1,0 +1,7 @@
+namespace MobileScan.ViewModels
+{
+    public class SettingsWindowModel : BaseViewModel
+    {
+        public SettingsViewModel SettingsViewModel { get; set; } = new SettingsViewModel();
+    }
+}

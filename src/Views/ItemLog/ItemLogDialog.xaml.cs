@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace MobileScan.Views.ItemLog
+{
+    public partial class ItemLogDialog : UserControl
+    {
+        public ItemLogDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
