@@ -6,7 +6,7 @@ namespace MobileScan.Models
 {
     /// <summary>
     /// The coding line of an orange payment slip (ESR), with or without an amount, e.g.
-    /// 0100000123458>000000000000000000000000016+ 010001628>.
+    /// 0100000123458>000000000000000000000000011+ 010001628>.
     /// </summary>
     public class Esr
     {

@@ -12,7 +12,7 @@ namespace MobileScan.Tests
 
         // Builds IV | AES-256-CBC ciphertext | HMAC-SHA256(IV | ciphertext), key = SHA-256(UTF-8 auth key).
         // extra zero bytes are appended to the ciphertext (still under a valid HMAC).
-        private static byte[] Encrypt(string text, string authKey, int extra = 0)
+        internal static byte[] Encrypt(string text, string authKey, int extra = 0)
         {
             var key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(authKey));
             using (var aes = Aes.Create())
