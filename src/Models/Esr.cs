@@ -38,6 +38,7 @@ namespace MobileScan.Models
                 BelegartCode = match.Groups[1].Success ? match.Groups[1].Value : match.Groups[3].Value,
                 Pruefziffer1 = match.Groups[4].Value,
                 Referenznummer = match.Groups[5].Value,
+                Pruefziffer2 = match.Groups[5].Value.Substring(match.Groups[5].Length - 1),
                 Teilnehmernummer = match.Groups[6].Value,
                 FrankenBetragTeil = "",
                 RappenBetragTeil = "",
@@ -46,10 +47,9 @@ namespace MobileScan.Models
             var amount = match.Groups[2].Value;
 
             CheckDigit(esr.BelegartCode + amount, esr.Pruefziffer1);
-            CheckDigit(esr.Referenznummer.Substring(0, esr.Referenznummer.Length - 1), esr.Referenznummer.Substring(esr.Referenznummer.Length - 1));
+            CheckDigit(esr.Referenznummer.Substring(0, esr.Referenznummer.Length - 1), esr.Pruefziffer2);
             CheckDigit(esr.Teilnehmernummer.Substring(0, 8), esr.Teilnehmernummer.Substring(8));
 
-            esr.Pruefziffer2 = esr.Referenznummer.Substring(esr.Referenznummer.Length - 1);
             esr.FormattedTeilnehmernummer = $"{esr.Teilnehmernummer.Substring(0, 2)}-{int.Parse(esr.Teilnehmernummer.Substring(2, 6))}-{esr.Teilnehmernummer.Substring(8)}";
             esr.Currency = Regex.IsMatch(esr.BelegartCode, "^(21|23|31|33)$") ? "EUR" : "CHF";
 

@@ -1,34 +1,14 @@
 using System;
-using System.Windows.Input;
 
 namespace MobileScan.ViewModels
 {
     /// <summary>
-    /// A command that is always executable and runs the given action.
+    /// A command that is always executable and runs the given action, ignoring the parameter.
     /// </summary>
-    public class RelayCommand : ICommand
+    public class RelayCommand : RelayCommandParams
     {
-        private readonly Action _execute;
-
-        public RelayCommand(Action execute)
+        public RelayCommand(Action execute) : base(parameter => execute())
         {
-            _execute = execute;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { }
-            remove { }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            _execute();
         }
     }
 }
