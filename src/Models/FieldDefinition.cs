@@ -1,18 +1,25 @@
 using System;
 using System.Collections.Generic;
+using MobileScan.ViewModels;
 
 namespace MobileScan.Models
 {
     /// <summary>
     /// A {{Name}} placeholder of a profile; FilterZahl is the 1-based field or line it takes.
     /// </summary>
-    public class FieldDefinition
+    public class FieldDefinition : BaseViewModel
     {
+        private string _name;
+        private string _description;
+        private int _filterZahl;
+        private string _filterValue;
+
+        // Name, Description, FilterZahl and FilterValue notify, so an edited row shows its new values.
         public Guid Id { get; set; }
-        public string Name { get; set; }
-        public string Description { get; set; }
-        public int FilterZahl { get; set; }
-        public string FilterValue { get; set; }
+        public string Name { get => _name; set { _name = value; OnPropertyChanged(); } }
+        public string Description { get => _description; set { _description = value; OnPropertyChanged(); } }
+        public int FilterZahl { get => _filterZahl; set { _filterZahl = value; OnPropertyChanged(); } }
+        public string FilterValue { get => _filterValue; set { _filterValue = value; OnPropertyChanged(); } }
         public bool IsCustom { get; set; }
         public bool Editable { get; set; }
 

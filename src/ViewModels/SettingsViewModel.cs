@@ -705,7 +705,8 @@ namespace MobileScan.ViewModels
                 Regex = editProfile.Regex,
                 Delemiter = editProfile.Delemiter,
                 Delay = editProfile.Delay,
-                Definitions = editProfile.Definitions
+                // A copy, so that a cancelled edit leaves the profile's own fields untouched.
+                Definitions = Newtonsoft.Json.JsonConvert.DeserializeObject<ObservableCollection<FieldDefinition>>(Newtonsoft.Json.JsonConvert.SerializeObject(editProfile.Definitions))
             };
 
             var dialog = new EditProfileDialog { DataContext = vm };
