@@ -82,7 +82,9 @@ namespace MobileScan.Helpers
 
         public static void ResetConfig()
         {
-            WriteConfig(new Config.Config());
+            // The first start and its date stay, so that a reset doesn't restart or end the demo period.
+            var stored = JsonConvert.DeserializeObject<Config.Config>((string)Properties.Settings.Default["JsonSettings"] ?? "") ?? new Config.Config();
+            WriteConfig(new Config.Config { FirstStartup = stored.FirstStartup, FirstStartupDate = stored.FirstStartupDate });
         }
 
         public static Result<string> GenerateAuthKey()

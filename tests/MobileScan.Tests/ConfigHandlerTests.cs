@@ -1,11 +1,35 @@
 using System;
 using MobileScan.Helpers;
+using MobileScan.Properties;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace MobileScan.Tests
 {
-    public class ConfigHandlerTests
+    [Collection("Settings")]
+    public class ConfigHandlerTests : IDisposable
     {
+        public void Dispose()
+        {
+            Settings.Default["JsonSettings"] = "";
+            Settings.Default.Save();
+        }
+
+        [Fact]
+        public void ResetKeepsTheFirstStartButReplacesTheKeys()
+        {
+            var before = new Config.Config { FirstStartup = false, FirstStartupDate = new DateTime(2026, 12, 1, 8, 0, 0) };
+            ConfigHandler.WriteConfig(before);
+
+            ConfigHandler.ResetConfig();
+
+            var after = JsonConvert.DeserializeObject<Config.Config>((string)Settings.Default["JsonSettings"]);
+            Assert.False(after.FirstStartup);
+            Assert.Equal(before.FirstStartupDate, after.FirstStartupDate);
+            Assert.NotEqual(before.AuthKey, after.AuthKey);
+            Assert.NotEqual(before.GroupSecret, after.GroupSecret);
+        }
+
         [Fact]
         public void CloneConfigKeepsEverySetting()
         {
