@@ -25,8 +25,8 @@ namespace MobileScan.Helpers
                     var res = System.Windows.Forms.MessageBox.Show("Es ist ein Fehler beim Laden der Config Aufgetreten" + Environment.NewLine + "Möchten Sie die Config zurücksetzen?", "Fehler", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Error);
                     if (res == System.Windows.Forms.DialogResult.OK)
                     {
-                        ProfileHandler.ResetProfiles();
                         config = new Config.Config();
+                        WriteConfig(config);
                     }
                     else
                     {

@@ -21,8 +21,8 @@ namespace MobileScan.Helpers
 			{
 				try
 				{
-					// Deserializing into an interface list needs type information in the JSON;
-					// without it this throws and the built-in set is used.
+					// Each entry is read through ProfileValidationConverter, which picks the type by
+					// its Name; a read failure falls back to the built-in set.
 					list = JsonConvert.DeserializeObject<List<IProfileValidation>>(json);
 				}
 				catch

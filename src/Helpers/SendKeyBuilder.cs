@@ -176,7 +176,7 @@ namespace MobileScan.Helpers
             {
                 qrCode = Escape(qrCode);
             }
-            sendKeyExpr = Regex.Replace(sendKeyExpr, "{{Full}}", qrCode);
+            sendKeyExpr = Regex.Replace(sendKeyExpr, "{{Full}}", useClipboard ? qrCode.Replace("$", "$$") : qrCode);
             result.Value = sendKeyExpr;
             return result;
         }
@@ -215,8 +215,8 @@ namespace MobileScan.Helpers
                             result.AddAlert(new Alert("Fehler", $"Felddefinition '{item.Name}' will auf das Feld '{item.FilterZahl - 1}' zugreifen, welches nicht vorhanden ist.", LevelEnum.Warning));
                         }
                     }
-                    result.Value = sendKeyExpr;
                 }
+                result.Value = sendKeyExpr;
             }
             else
             {
@@ -321,11 +321,12 @@ namespace MobileScan.Helpers
         //https://stackoverflow.com/questions/4853863/escape-special-characters-with-sendkeys
         //https://stackoverflow.com/a/4859586
         //https://stackoverflow.com/q/40321989
+        // The result is a Regex.Replace replacement, so a '$' is doubled to stay literal.
         private static string Escape(string @string)
         {
             var specialChars = new[] { '+', '^', '%', '~', '(', ')', '{', '}' };
             var rx = new Regex("[" + string.Join(string.Empty, specialChars) + "]");
-            return rx.Replace(@string, "{$0}");
+            return rx.Replace(@string, "{$0}").Replace("$", "$$");
         }
     }
 }

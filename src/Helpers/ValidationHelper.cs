@@ -15,35 +15,35 @@ namespace MobileScan.Helpers
         public static Result ValidateInput(string input, IProfileValidation profile, string regex)
         {
             var result = new Result();
-            if (profile.GetType() == typeof(NoProfileValidation))
+            if (profile?.GetType() == typeof(NoProfileValidation))
             {
                 result.AddAlert(new Alert("Validation", "Es ist keine validation der Daten nötig.", LevelEnum.Ok));
             }
-            else if (profile.GetType() == typeof(CsvValidationProfile))
+            else if (profile?.GetType() == typeof(CsvValidationProfile))
             {
                 result.Merge(CsvValidation(input));
             }
-            else if (profile.GetType() == typeof(LineFormatValidationProfile))
+            else if (profile?.GetType() == typeof(LineFormatValidationProfile))
             {
                 result.Merge(LineFormatValidation(input));
             }
-            else if (profile.GetType() == typeof(JsonProfileValidation))
+            else if (profile?.GetType() == typeof(JsonProfileValidation))
             {
                 result.Merge(JsonValidation(input));
             }
-            else if (profile.GetType() == typeof(XmlProfileValidation))
+            else if (profile?.GetType() == typeof(XmlProfileValidation))
             {
                 result.Merge(XmlValidation(input));
             }
-            else if (profile.GetType() == typeof(RegexProfileValidation))
+            else if (profile?.GetType() == typeof(RegexProfileValidation))
             {
                 result.Merge(RegexValidation(input, regex));
             }
-            else if (profile.GetType() == typeof(SwissPaymentsCodeProfileValidation))
+            else if (profile?.GetType() == typeof(SwissPaymentsCodeProfileValidation))
             {
                 result.Merge(SwissPaymentsCodeValidation(input));
             }
-            else if (profile.GetType() == typeof(EsrProfileValidation))
+            else if (profile?.GetType() == typeof(EsrProfileValidation))
             {
                 result.Merge(EsrChfValidation(input));
             }
@@ -76,6 +76,10 @@ namespace MobileScan.Helpers
                 {
                     result.AddAlert(new Alert("JSON Validator", $"JSON ist fehlerhaft. ({jex.Message})", LevelEnum.Error));
                 }
+            }
+            else
+            {
+                result.AddAlert(new Alert("JSON Validator", "JSON ist fehlerhaft.", LevelEnum.Error));
             }
             return result;
         }

@@ -37,11 +37,19 @@ namespace MobileScan.Interfaces
 
         /// <summary>
         /// A new HubConnection is built on every call, and the handlers registered on it are tied
-        /// to that instance.
+        /// to that instance. The one of an earlier call is released first, so that a scan isn't
+        /// received twice.
         /// </summary>
         public override async void Connect()
         {
             var url = $"{Config.WebServiceUrl}/notifyhub";
+
+            if (_connection != null)
+            {
+                _connection.Closed -= ConnectionOnClosed;
+                EventsRegistered = false;
+                await _connection.DisposeAsync();
+            }
 
             try
             {
@@ -108,13 +116,14 @@ namespace MobileScan.Interfaces
                         {
                             //try to get alternative configuration and mark it as the new default config
                             profile = ProfileHandler.ReadProfiles().FirstOrDefault();
-                            // This flag is set only in memory, and with an empty profile list the
-                            // null profile throws here.
-                            profile.IsDefault = true;
+                            // This flag is set only in memory. With an empty profile list the
+                            // validation stays null and is reported as an error.
+                            if (profile != null)
+                                profile.IsDefault = true;
                         }
 
-                        validation = validations.FirstOrDefault(v => v.Id == profile.ValidationId);
-                        validationResult = ValidationHelper.ValidateInput(inputString, validation, profile.Regex);
+                        validation = validations.FirstOrDefault(v => v.Id == profile?.ValidationId);
+                        validationResult = ValidationHelper.ValidateInput(inputString, validation, profile?.Regex);
                     }
 
 
@@ -184,9 +193,10 @@ namespace MobileScan.Interfaces
 
             if (connected)
             {
-              // This joins the group only when the GroupSecret passed in differs from
-              // Config.GroupSecret, because AddConnectionHandlers skips the join when they match.
+              // A new connection is in no group yet, so it joins Config.GroupSecret even when the
+              // GroupSecret passed in is the same.
               await AddConnectionHandlers(GroupSecret);
+              await JoinSignalRGroup();
             }
        
         }
@@ -214,7 +224,8 @@ namespace MobileScan.Interfaces
         {
             NotifyIconHelper.SetConnectedIcon(Icon);
             NotifyIconHelper.ShowMessage(Icon, "Verbindung", "Die Verbindung zum Service wurde wiederhergestellt.");
-            return Task.CompletedTask;
+            // A reconnected connection has a new id and is in no group, so it joins again.
+            return JoinSignalRGroup();
         }
 
         /// <summary>

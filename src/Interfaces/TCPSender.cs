@@ -57,16 +57,19 @@ namespace MobileScan.Interfaces
             }
             if (!isListening)
             {
-                MyListener = new TcpListener(IPAddress.Parse(Config.Ip), Config.Port);
+                // This loop keeps its own listener, so that it ends only that one when a later
+                // Connect has replaced it.
+                var listener = MyListener = new TcpListener(IPAddress.Parse(Config.Ip), Config.Port);
                 try
                 {
                     // A failure to bind, such as a port already in use, is reported and the method
                     // returns without entering the accept loop.
-                    MyListener.Start();
+                    listener.Start();
                 }
                 catch (Exception ex)
                 {
                     NotifyIconHelper.ShowAndLogError(Icon, ex);
+                    MyListener = null;
                     return;
                 }
 
@@ -77,7 +80,7 @@ namespace MobileScan.Interfaces
                     {
                         // Each accepted socket is processed fully before the next accept, so a
                         // slow client delays every other client.
-                        soc = await MyListener.AcceptSocketAsync();
+                        soc = await listener.AcceptSocketAsync();
                    
 
                         if (IsLicensedOrDemo)
@@ -89,9 +92,16 @@ namespace MobileScan.Interfaces
                             // proves the payload was too large instead of silently truncating it.
                             var b = new byte[Config.MaxBytes + 1]; //read the max bytes (+1 so you can test the validity of the content)
 
-                            // A single Receive returns only what has arrived so far, so a message
-                            // split across several TCP segments is read only in part.
-                            var bytesAvailable = soc.Receive(b);
+                            // Reads until the message verifies, the client stops sending or the buffer
+                            // is full, so a message split across several TCP segments is read whole;
+                            // a client that sends nothing for 5 seconds no longer blocks the loop.
+                            var bytesAvailable = 0;
+                            int read;
+                            do
+                            {
+                                read = soc.Poll(5000000, SelectMode.SelectRead) ? soc.Receive(b, bytesAvailable, b.Length - bytesAvailable, SocketFlags.None) : 0;
+                                bytesAvailable += read;
+                            } while (read > 0 && bytesAvailable < b.Length && !CryptoHelper.VerifyHashAndDecrypt(b.Take(bytesAvailable).ToArray(), Config.AuthKey).Success);
 
                             LogHelper.Log(new Alert("Anfrage", $"Anfrage erhalten ({bytesAvailable} Bytes)"));
 
@@ -160,13 +170,13 @@ namespace MobileScan.Interfaces
                                 {
                                     //try to get alternative configuration and mark it as the new default config
                                     profile = ProfileHandler.ReadProfiles().FirstOrDefault();
-                                    // This flag is set only on the object in memory, and when no
-                                    // profiles exist at all the null profile makes this line
-                                    // throw, which ends the loop.
-                                    profile.IsDefault = true;
+                                    // This flag is set only on the object in memory. When no profiles
+                                    // exist at all, the validation stays null and is reported as an error.
+                                    if (profile != null)
+                                        profile.IsDefault = true;
                                 }
-                                validation = validations.FirstOrDefault(v => v.Id == profile.ValidationId);
-                                validationResult = ValidationHelper.ValidateInput(inputString, validation, profile.Regex);
+                                validation = validations.FirstOrDefault(v => v.Id == profile?.ValidationId);
+                                validationResult = ValidationHelper.ValidateInput(inputString, validation, profile?.Regex);
                             }
 
 
@@ -211,9 +221,9 @@ namespace MobileScan.Interfaces
 
 
                             ASCIIEncoding asen = new ASCIIEncoding();
-                            // The reply echoes the decrypted input as ASCII, so characters outside
-                            // ASCII come back replaced.
-                            soc.Send(asen.GetBytes("The string ('" + inputString + "') was recieved by the server."));
+                            // The reply doesn't echo the decrypted input, which must not cross the
+                            // network unencrypted.
+                            soc.Send(asen.GetBytes("The string was recieved by the server."));
 
                             Console.WriteLine("\nSent Acknowledgement");
 
@@ -231,7 +241,7 @@ namespace MobileScan.Interfaces
                     {
                         NotifyIconHelper.ShowAndLogError(Icon, ex);
                         // Any unexpected exception stops accepting and stops the listener, so a
-                        // later Connect call is needed to listen again.
+                        // later Connect call, which then starts a new listener, is needed to listen again.
                         break;
                     }
                     finally
@@ -242,7 +252,9 @@ namespace MobileScan.Interfaces
                             soc.Close();
                     }
                 }
-                MyListener.Stop();
+                listener.Stop();
+                if (MyListener == listener)
+                    MyListener = null;
             }
         }
     }

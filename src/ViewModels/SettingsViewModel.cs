@@ -655,7 +655,7 @@ namespace MobileScan.ViewModels
             var qrCodeText = $"ObviFen.MobileScan.SettingsCode" + Environment.NewLine +
                              $"{conf.GroupSecret}" + Environment.NewLine +
                              $"{conf.AuthKey}" + Environment.NewLine +
-                             $"{conf.AuthKeyDate.ToString("yyyy\'-\'MM\'-\'dd\'T\'HH\':\'mm\':\'ss\'.\'fff\'Z\'")}" + Environment.NewLine +
+                             $"{conf.AuthKeyDate.ToUniversalTime().ToString("yyyy\'-\'MM\'-\'dd\'T\'HH\':\'mm\':\'ss\'.\'fff\'Z\'")}" + Environment.NewLine +
                              $"{conf.WebServiceUrl}" + Environment.NewLine +
                              $"{ip}" + Environment.NewLine +
                              $"{port}" + Environment.NewLine +
@@ -850,7 +850,7 @@ namespace MobileScan.ViewModels
         private void ResetAuthKeyAction()
         {
             Config.AuthKeyDate = DateTime.Now;
-            OldGroupSecret = OldGroupSecret;
+            OldGroupSecret = Config.GroupSecret;
             // The group secret and the auth key are both replaced, so every phone paired with the
             // old QR code has to scan the new one.
             Config.GroupSecret = ConfigHandler.GenerateAuthKey().Value;

@@ -60,7 +60,9 @@ namespace MobileScan.Tests
         [InlineData("{F2", false, true)]
         [InlineData("{ENTR}", false, true)]
         [InlineData("{F2}{{Nichts}}", true, false)]
-        public void EditChecksRefuseBrokenValue(string value, bool syntaxOk, bool fieldsOk)
+        [InlineData("{F2}+{TAB}{F2}", true, true)]
+        [InlineData("++a", false, true)]
+        public void EditChecksJudgeValue(string value, bool syntaxOk, bool fieldsOk)
         {
             var definitions = FieldDefinition.GetDefaultFieldDefinitions(typeof(NoProfileValidation));
             var model = new EditProfileDialogModel { Value = value, Definitions = new ObservableCollection<FieldDefinition>(definitions) };

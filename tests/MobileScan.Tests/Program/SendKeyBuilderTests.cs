@@ -47,6 +47,16 @@ namespace MobileScan.Tests
         }
 
         [Fact]
+        public void CsvProfileWithoutFieldDefinitionsTypesItsValue()
+        {
+            var v = ProfileValidationHandler.InitializeValidations().Single(k => k.Name == "CSV");
+            var profile = new Profile { Value = "{TAB}", Delemiter = ";", Definitions = new ObservableCollection<FieldDefinition>() };
+            var result = SendKeyBuilder.Build(profile.Value, v, "a;b", profile, false);
+            Assert.True(result.Success, result.PrintErrors());
+            Assert.Equal("{TAB}", result.Value);
+        }
+
+        [Fact]
         public void GetPausesSplitsAtPauses()
         {
             var parts = SendKeyBuilder.GetPauses("{F2}{Pause:10}{F10}{Pause:5}x");

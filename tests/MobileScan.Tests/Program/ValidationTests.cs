@@ -14,6 +14,7 @@ namespace MobileScan.Tests
         [InlineData("Line", "a\nb", null, true)]
         [InlineData("JSON", "{\"a\":[1]}", null, true)]
         [InlineData("JSON", "{\"a\":}", null, false)]
+        [InlineData("JSON", "abc", null, false)]
         [InlineData("XML", "<a><b/></a>", null, true)]
         [InlineData("XML", "<a><b></a>", null, false)]
         [InlineData("REGEX", "123", "^[0-9]+$", true)]
