@@ -33,7 +33,7 @@ namespace MobileScan.Helpers
 			var now = DateTime.Now;
 			// Month and day carry no leading zero, e.g. 5 March 2024 gives
 			// QRReaderLog_2024_3_5.txt; a new file starts at the first write after midnight.
-			var fileName = $"{"QRReaderLog"}_{now.Year}_{now.Month}_{now.Day}.txt";
+			var fileName = $"QRReaderLog_{now.Year}_{now.Month}_{now.Day}.txt";
 
 			var path = tmpPath + "\\" + fileName;
 
