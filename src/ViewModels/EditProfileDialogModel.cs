@@ -286,7 +286,7 @@ namespace MobileScan.ViewModels
         /// Returns an empty Result when every placeholder in Value names an existing definition or
         /// when Value has no placeholders at all.
         /// </summary>
-        public ObviFen.MobileScan.CommonComponents.Helpers.Result ValidateFieldDefinition()
+        public Result ValidateFieldDefinition()
         {
             var result = new Result();
             //Check, if definitions exists
@@ -326,20 +326,20 @@ namespace MobileScan.ViewModels
         /// Checks only the key syntax; whether placeholder names exist is checked separately by
         /// ValidateFieldDefinition.
         /// </summary>
-        public ObviFen.MobileScan.CommonComponents.Helpers.Result ValidateInput()
+        public Result ValidateInput()
         {
-            var result = new ObviFen.MobileScan.CommonComponents.Helpers.Result();
+            var result = new Result();
             // The whole Value must match from start to end as a sequence of tokens: a single plain
             // character, a named key in braces with an optional repeat count of up to three
             // digits, {Pause n} with optional ':' or '=', a {{field}} placeholder, or one to three
             // distinct modifiers from + ^ % followed by either one such token or a parenthesised
             // group of them. A null Value is treated as empty, and an empty string passes.
-            Match matches = System.Text.RegularExpressions.Regex.Match(Value ?? string.Empty, @"^(\{(BKSP|BREAK|CAPSLOCK|DELETE|DEL|DOWN|END|ENTER|ESC|HELP|HOME|INSERT|INS|LEFT|NUMLOCK|PGDN|PGUP|PRTSC|RIGHT|SCROLLLOCK|TAB|UP|F1|F2|F3|F4|F5|F6|F7|F8|F9|F10|F11|F12|F13|F14|F15|F16|F17|F18|F19|F20|F21|F22|F23|F24|\+|\^|\%|\~|\(|\)|\[|\]|\{|\}|\{)( [0-9]{1,3})?\}|\{Pause[:=]?[0-9]{1,3}\}|[^\+\^\%\~\(\)\[\]\{\}]|\{\{[^\{\}]+\}\}|(?![\+\^\%]*?([\+\^\%])[\+\^\%]*?\4)[\+\^\%]{1,3}(\((\{(BKSP|BREAK|CAPSLOCK|DELETE|DEL|DOWN|END|ENTER|ESC|HELP|HOME|INSERT|INS|LEFT|NUMLOCK|PGDN|PGUP|PRTSC|RIGHT|SCROLLLOCK|TAB|UP|F1|F2|F3|F4|F5|F6|F7|F8|F9|F10|F11|F12|F13|F14|F15|F16|F17|F18|F19|F20|F21|F22|F23|F24|\+|\^|\%|\~|\(|\)|\[|\]|\{|\}|\{)( [0-9]{1,3})?\}|[^\+\^\%\~\(\)\[\]\{\}]|\{\{[^\{\}]+\}\})+\)|\{(BKSP|BREAK|CAPSLOCK|DELETE|DEL|DOWN|END|ENTER|ESC|HELP|HOME|INSERT|INS|LEFT|NUMLOCK|PGDN|PGUP|PRTSC|RIGHT|SCROLLLOCK|TAB|UP|F1|F2|F3|F4|F5|F6|F7|F8|F9|F10|F11|F12|F13|F14|F15|F16|F17|F18|F19|F20|F21|F22|F23|F24|\+|\^|\%|\~|\(|\)|\[|\]|\{|\}|\{)( [0-9]{1,3})?\}|[^\+\^\%\~\(\)\[\]\{\}]|\{\{[^\{\}]+\}\}))*$");
+            Match match = System.Text.RegularExpressions.Regex.Match(Value ?? string.Empty, @"^(\{(BKSP|BREAK|CAPSLOCK|DELETE|DEL|DOWN|END|ENTER|ESC|HELP|HOME|INSERT|INS|LEFT|NUMLOCK|PGDN|PGUP|PRTSC|RIGHT|SCROLLLOCK|TAB|UP|F1|F2|F3|F4|F5|F6|F7|F8|F9|F10|F11|F12|F13|F14|F15|F16|F17|F18|F19|F20|F21|F22|F23|F24|\+|\^|\%|\~|\(|\)|\[|\]|\{|\}|\{)( [0-9]{1,3})?\}|\{Pause[:=]?[0-9]{1,3}\}|[^\+\^\%\~\(\)\[\]\{\}]|\{\{[^\{\}]+\}\}|(?![\+\^\%]*?([\+\^\%])[\+\^\%]*?\4)[\+\^\%]{1,3}(\((\{(BKSP|BREAK|CAPSLOCK|DELETE|DEL|DOWN|END|ENTER|ESC|HELP|HOME|INSERT|INS|LEFT|NUMLOCK|PGDN|PGUP|PRTSC|RIGHT|SCROLLLOCK|TAB|UP|F1|F2|F3|F4|F5|F6|F7|F8|F9|F10|F11|F12|F13|F14|F15|F16|F17|F18|F19|F20|F21|F22|F23|F24|\+|\^|\%|\~|\(|\)|\[|\]|\{|\}|\{)( [0-9]{1,3})?\}|[^\+\^\%\~\(\)\[\]\{\}]|\{\{[^\{\}]+\}\})+\)|\{(BKSP|BREAK|CAPSLOCK|DELETE|DEL|DOWN|END|ENTER|ESC|HELP|HOME|INSERT|INS|LEFT|NUMLOCK|PGDN|PGUP|PRTSC|RIGHT|SCROLLLOCK|TAB|UP|F1|F2|F3|F4|F5|F6|F7|F8|F9|F10|F11|F12|F13|F14|F15|F16|F17|F18|F19|F20|F21|F22|F23|F24|\+|\^|\%|\~|\(|\)|\[|\]|\{|\}|\{)( [0-9]{1,3})?\}|[^\+\^\%\~\(\)\[\]\{\}]|\{\{[^\{\}]+\}\}))*$");
 
 
-            if (!matches.Success)
+            if (!match.Success)
             {
-                result.AddAlert(new ObviFen.MobileScan.CommonComponents.Helpers.Alert("Fehler", "Eingabe ist nicht valid. (SendKeys)", LevelEnum.Alert));
+                result.AddAlert(new Alert("Fehler", "Eingabe ist nicht valid. (SendKeys)", LevelEnum.Alert));
             }
 
             return result;
