@@ -60,8 +60,7 @@ namespace MobileScan.Helpers
 
                 if (result.Success)
                 {
-                    var r3 = ValidateFoundAllKeyWords(result.Value);
-                    result.Merge(r3);
+                    result.Merge(ValidateFoundAllKeyWords(result.Value));
                 }
             }
             catch (NotImplementedException nie)
@@ -129,12 +128,12 @@ namespace MobileScan.Helpers
             var matches = Regex.Matches(input, @"(\{\{.*?\}\})");
             if (matches.Count > 0)
             {
-                var l = new List<string>();
+                var keyWords = new List<string>();
                 foreach (Match item in matches)
                 {
-                    l.Add(item.Groups[0].Value.Trim(new[] { '{', '}' }));
+                    keyWords.Add(item.Groups[0].Value.Trim(new[] { '{', '}' }));
                 }
-                result.AddAlert(new Alert("SendKeys Error", "Es wurden nicht aufgelöste Schlüsselwörter gefunden (" + string.Join(", ", l) + ")", LevelEnum.Error));
+                result.AddAlert(new Alert("SendKeys Error", "Es wurden nicht aufgelöste Schlüsselwörter gefunden (" + string.Join(", ", keyWords) + ")", LevelEnum.Error));
             }
             else
             {

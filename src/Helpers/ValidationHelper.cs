@@ -69,7 +69,7 @@ namespace MobileScan.Helpers
             {
                 try
                 {
-                    var obj = JToken.Parse(strInput);
+                    JToken.Parse(strInput);
                     result.AddAlert(new Alert("JSON Validator", "JSON ist OK.", LevelEnum.Ok));
                 }
                 catch (Newtonsoft.Json.JsonReaderException jex)
@@ -159,7 +159,7 @@ namespace MobileScan.Helpers
 
             try
             {
-                var esr = Models.Esr.Parse(input);
+                Models.Esr.Parse(input);
             }
             catch (Exception)
             {
