@@ -90,7 +90,7 @@ namespace MobileScan.Interfaces
                             Config = ConfigHandler.ReadConfig(); //try to read the config at every new request to produce configs changes trmporarely 
                             // With MaxBytes 1024 the buffer holds 1025 bytes, so reading all 1025
                             // proves the payload was too large instead of silently truncating it.
-                            var b = new byte[Config.MaxBytes + 1]; //read the max bytes (+1 so you can test the validity of the content)
+                            var buffer = new byte[Config.MaxBytes + 1]; //read the max bytes (+1 so you can test the validity of the content)
 
                             // Reads until the message verifies, the client stops sending or the buffer
                             // is full, so a message split across several TCP segments is read whole;
@@ -99,9 +99,9 @@ namespace MobileScan.Interfaces
                             int read;
                             do
                             {
-                                read = soc.Poll(5000000, SelectMode.SelectRead) ? soc.Receive(b, bytesAvailable, b.Length - bytesAvailable, SocketFlags.None) : 0;
+                                read = soc.Poll(5000000, SelectMode.SelectRead) ? soc.Receive(buffer, bytesAvailable, buffer.Length - bytesAvailable, SocketFlags.None) : 0;
                                 bytesAvailable += read;
-                            } while (read > 0 && bytesAvailable < b.Length && !CryptoHelper.VerifyHashAndDecrypt(b.Take(bytesAvailable).ToArray(), Config.AuthKey).Success);
+                            } while (read > 0 && bytesAvailable < buffer.Length && !CryptoHelper.VerifyHashAndDecrypt(buffer.Take(bytesAvailable).ToArray(), Config.AuthKey).Success);
 
                             LogHelper.Log(new Alert("Anfrage", $"Anfrage erhalten ({bytesAvailable} Bytes)"));
 
@@ -116,7 +116,7 @@ namespace MobileScan.Interfaces
                             var bytes = new byte[bytesAvailable];
                             // Trims the buffer to the received length so the hash check and
                             // decryption see only real bytes.
-                            Array.Copy(b, bytes, bytesAvailable);
+                            Array.Copy(buffer, bytes, bytesAvailable);
 
                             LogHelper.Log(new Alert("Anfrage", $"Anfrage wird überprüft"));
                             var dataResult = CryptoHelper.VerifyHashAndDecrypt(bytes, Config.AuthKey);
